@@ -17,6 +17,14 @@ public static class Play
 		Game.Start(prefs);
 	}
 
+	// A field with no enemies (a stage number outside 1 to 40 places none), a second after the
+	// start, when the player may attack.
+	public static void Field(params string[] prefs)
+	{
+		Start(prefs.Concat(new[] { "selectStage=0" }).ToArray());
+		Game.Run("wait 1");
+	}
+
 	public static string Run(params string[] lines) { return lines.Select(Game.Run).Last(); }
 
 	public static string Tap(string control, float seconds = 0.1f)
@@ -24,6 +32,21 @@ public static class Play
 		Vector2 p = Scene.points[control];
 		return Game.Run("touch " + p.x + " " + p.y + " " + seconds);
 	}
+
+	// A finger on the control, moved by dx,dy pixels over the frames and kept down.
+	public static void Hold(string control, float dx, float dy, int frames)
+	{
+		Vector2 p = Scene.points[control];
+		for (int i = 0; i < frames; i++)
+		{
+			float k = (i + 1f) / frames;
+			Engine.Step(KeyCode.None, new Touch { position = new Vector2(p.x + dx * k, p.y + dy * k), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+		}
+	}
+
+	public static Transform Player { get { return GameObject.FindGameObjectWithTag("Player").transform; } }
+
+	public static Animation Chara { get { return GameObject.FindGameObjectWithTag("Chara").animation; } }
 
 	public static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 }
