@@ -25,7 +25,12 @@ public static class Play
 		Game.Run("wait 1");
 	}
 
-	public static string Run(params string[] lines) { return lines.Select(Game.Run).Last(); }
+	public static string Run(params string[] lines)
+	{
+		string status = null;
+		foreach (string line in lines) status = Game.Run(line);
+		return status;
+	}
 
 	public static string Tap(string control, float seconds = 0.1f)
 	{
