@@ -70,7 +70,7 @@ public class FightTests
 	[Fact]
 	public void EnemiesComeAndHurtThePlayerDownToZeroThenStop()
 	{
-		Play.Start("selectStage=40");
+		Play.Start("selectStage=29");
 		Assert.Contains("Life:0 ", Play.Run("wait 60"));
 		Assert.Contains("sound se_playerDamage", Play.Out.ToString());
 		Vector3[] at = GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.transform.position).ToArray();

@@ -131,7 +131,7 @@ namespace UnityEngine
 				for (ps.due += ps.emissionRate * step; ps.due >= 1; ps.due--)
 				{
 					RaycastHit hit;
-					if (ps && Physics.Cast(new Ray(ps.transform.position, ps.transform.forward), out hit, ParticleSystem.reach, ~0, ps.transform.root))
+					if (Physics.Cast(new Ray(ps.transform.position, ps.transform.forward), out hit, ParticleSystem.reach, ~0, ps.transform.root))
 						SendAll(ps.gameObject, "OnParticleCollision", hit.collider.gameObject);
 				}
 			}
@@ -145,8 +145,8 @@ namespace UnityEngine
 			touching = now;
 			foreach (Tuple<Collider, Collider> p in entered)
 			{
-				if (p.Item1 && p.Item2) SendAll(p.Item1.gameObject, "OnTriggerEnter", p.Item2);
-				if (p.Item1 && p.Item2) SendAll(p.Item2.gameObject, "OnTriggerEnter", p.Item1);
+				SendAll(p.Item1.gameObject, "OnTriggerEnter", p.Item2);
+				SendAll(p.Item2.gameObject, "OnTriggerEnter", p.Item1);
 			}
 		}
 
