@@ -67,8 +67,6 @@ public class ControlTests
 
 	static bool On(string area) { return Play.Get<BoxCollider>(area).enabled; }
 
-	static ConChara2 CC2 { get { return Play.Get<ConChara2>("Main Camera"); } }
-
 	[Fact]
 	public void TapsChainTheComboWhileTheOneBeforePlaysWithTheHitAreaOnInItsWindow()
 	{
@@ -80,7 +78,7 @@ public class ControlTests
 		Assert.Contains("clip=atk2 ", Play.Tap("GUI_Attack"));
 		Play.Run("wait 0.2");
 		Assert.Contains("clip=atk3 ", Play.Tap("GUI_Attack"));
-		Assert.Equal(10, CC2.atkDamage);
+		Assert.Equal(10, Play.CC2.atkDamage);
 		Play.Run("wait 1");
 		Assert.False(On("atkAria_handR"));
 		Assert.Contains("clip=atk ", Play.Tap("GUI_Attack"));
@@ -105,7 +103,7 @@ public class ControlTests
 	{
 		Charge(2.5f);
 		Assert.Equal("skill1", Play.Chara.playing);
-		Assert.Equal(20, CC2.atkDamage);
+		Assert.Equal(20, Play.CC2.atkDamage);
 		Play.Run("drag 150 130 150 230 0.5");
 		Assert.Equal(Vector3.zero, Play.Player.position);
 	}
@@ -124,7 +122,7 @@ public class ControlTests
 		Assert.Equal(Color.red, glow.startColor);
 		Play.Run("wait 0.1");
 		Assert.Equal("skill2", Play.Chara.playing);
-		Assert.Equal(50, CC2.atkDamage);
+		Assert.Equal(50, Play.CC2.atkDamage);
 		Assert.Contains("clip=idol", Charge(1));
 		Assert.Equal(0, Play.Get<ParticleSystem>("charge").emissionRate);
 	}
@@ -134,7 +132,7 @@ public class ControlTests
 	{
 		Play.Field("lvSpeed=1.0", "lvJump=0.2", "lvLife=10", "lvAtk=0.5");
 		Assert.Contains("Life:60", Play.Tap("GUI_Attack"));
-		Assert.Equal(6, CC2.atkDamage);
+		Assert.Equal(6, Play.CC2.atkDamage);
 		CameraRelativeControl crc = Play.Player.GetComponent<CameraRelativeControl>();
 		Assert.Equal(4, crc.speed);
 		Assert.Equal(0.5f, crc.jumpTimeLimit, 3);

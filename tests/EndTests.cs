@@ -43,7 +43,7 @@ public class EndTests
 	public void ClearingTheStageShowsTheGoalThenNextWhichLoadsTheNextStageOnce()
 	{
 		Play.Start("selectStage=1");
-		for (int i = 0; i < 80 && !Play.Run("touch 560 80 0.1", "wait 0.3", "touch 560 80 0.1", "wait 0.7").Contains("Enemy:0"); i++) { }
+		Play.FightToTheEnd();
 		Assert.Equal(1, Count("ad icon shown"));
 		Assert.Null(GameObject.Find("goal"));
 		Play.Run("wait 2.2");

@@ -4,8 +4,6 @@ using Xunit;
 
 public class FightTests
 {
-	static ConChara2 CC2 { get { return Play.Get<ConChara2>("Main Camera"); } }
-
 	static GameObject Enemy(string kind, float z)
 	{
 		GameObject enemy = (GameObject)Object.Instantiate(Resources.Load("Enemy/" + kind, typeof(GameObject)));
@@ -17,11 +15,11 @@ public class FightTests
 	public void CombosBeatEveryEnemyAndClearTheRound()
 	{
 		Play.Start("selectStage=1");
-		for (int i = 0; i < 80 && !Play.Run("touch 560 80 0.1", "wait 0.3", "touch 560 80 0.1", "wait 0.7").Contains("Enemy:0"); i++) { }
+		Play.FightToTheEnd();
 		Assert.Contains("sound se_damage", Play.Out.ToString());
 		Assert.Contains("sound se_down", Play.Out.ToString());
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
-		Assert.False(CC2.loopFlg);
+		Assert.False(Play.CC2.loopFlg);
 		Assert.False(Play.Player.GetComponent<CameraRelativeControl>().loopFlg);
 	}
 
@@ -57,7 +55,7 @@ public class FightTests
 	{
 		Play.Start("selectStage=6");
 		Play.Run("wait 0.1");
-		CC2.atkDamage = 50;
+		Play.CC2.atkDamage = 50;
 		AtkPlayer hand = Play.Get<AtkPlayer>("atkAria_handR");
 		foreach (int left in new[] { 5, 4, 3 })
 		{
@@ -86,8 +84,8 @@ public class FightTests
 		{
 			Play.Field();
 			Enemy(Scene.enemyKinds[k], 1.4f);
-			for (int i = 0; i < 100 && CC2.life == 50; i++) Play.Run("wait 0.02");
-			Assert.Equal(damage[k], 50 - CC2.life);
+			for (int i = 0; i < 100 && Play.CC2.life == 50; i++) Play.Run("wait 0.02");
+			Assert.Equal(damage[k], 50 - Play.CC2.life);
 		}
 	}
 

@@ -32,10 +32,16 @@ public static class Play
 		return status;
 	}
 
-	public static string Tap(string control, float seconds = 0.1f)
+	public static string Tap(string control)
 	{
 		Vector2 p = Scene.points[control];
-		return Game.Run("touch " + p.x + " " + p.y + " " + seconds);
+		return Game.Run("touch " + p.x + " " + p.y + " 0.1");
+	}
+
+	// Two-hit combos until the HUD counts no enemy.
+	public static void FightToTheEnd()
+	{
+		for (int i = 0; i < 80 && !Run("touch 560 80 0.1", "wait 0.3", "touch 560 80 0.1", "wait 0.7").Contains("Enemy:0"); i++) { }
 	}
 
 	// A finger on the control, moved by dx,dy pixels over the frames and kept down.
@@ -50,6 +56,8 @@ public static class Play
 	}
 
 	public static Transform Player { get { return GameObject.FindGameObjectWithTag("Player").transform; } }
+
+	public static ConChara2 CC2 { get { return Get<ConChara2>("Main Camera"); } }
 
 	public static Animation Chara { get { return GameObject.FindGameObjectWithTag("Chara").animation; } }
 

@@ -106,7 +106,7 @@ namespace UnityEngine
 				if (!r.owner || !r.owner.gameObject.activeInHierarchy) routines.Remove(r);
 				else if (time >= r.wake - 1e-6 && !Advance(r)) routines.Remove(r);
 			}
-			foreach (Animation a in Active().SelectMany(g => g.components).OfType<Animation>()) a.Advance(step);
+			foreach (Animation a in Found<Animation>()) a.Advance(step);
 			foreach (KeyValuePair<Object, double> d in destroys.ToList())
 			{
 				if (d.Value > time + 1e-6) continue;
@@ -121,12 +121,12 @@ namespace UnityEngine
 		// Rigidbodies, particles and trigger messages.
 		static void Simulate()
 		{
-			foreach (Rigidbody rb in Active().SelectMany(g => g.components).OfType<Rigidbody>().ToList())
+			foreach (Rigidbody rb in Found<Rigidbody>())
 			{
 				rb.velocity += Physics.gravity * step;
 				rb.transform.position += rb.velocity * step;
 			}
-			foreach (ParticleSystem ps in Active().SelectMany(g => g.components).OfType<ParticleSystem>().Where(p => p.isPlaying).ToList())
+			foreach (ParticleSystem ps in Found<ParticleSystem>().Where(p => p.isPlaying))
 			{
 				for (ps.due += ps.emissionRate * step; ps.due >= 1; ps.due--)
 				{
@@ -152,15 +152,12 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> Active() { return objects.Where(g => g.activeInHierarchy).ToList(); }
 
-		internal static IEnumerable<Collider> Colliders()
-		{
-			return Active().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled);
-		}
+		// The components of the kind on active objects.
+		static List<T> Found<T>() { return Active().SelectMany(g => g.components).OfType<T>().ToList(); }
 
-		static List<MonoBehaviour> Behaviours()
-		{
-			return Active().SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
-		}
+		internal static IEnumerable<Collider> Colliders() { return Found<Collider>().Where(c => c.enabled); }
+
+		static List<MonoBehaviour> Behaviours() { return Found<MonoBehaviour>().Where(b => b.enabled).ToList(); }
 
 		static IEnumerable<GameObject> Tree(GameObject g)
 		{
