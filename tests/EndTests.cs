@@ -6,7 +6,15 @@ public class EndTests
 {
 	static CameraRelativeControl CRC { get { return Play.Player.GetComponent<CameraRelativeControl>(); } }
 
-	static Vector3 Pivot { get { return GameObject.Find("CameraPivot").transform.forward; } }
+	static void AssertThePivotTurns()
+	{
+		Transform pivot = GameObject.Find("CameraPivot").transform;
+		Vector3 turning = pivot.forward;
+		Play.Run("wait 0.5");
+		Assert.NotEqual(turning, pivot.forward);
+	}
+
+	static string Printed { get { return Play.Out.ToString().Replace("\r", ""); } }
 
 	static int Count(string line) { return Regex.Matches(Play.Out.ToString(), "^" + line + "\r?$", RegexOptions.Multiline).Count; }
 
@@ -20,9 +28,7 @@ public class EndTests
 		Assert.Contains("buttons=Bt_retry,Bt_select,Bt_other ", status);
 		Assert.False(Play.Player.GetComponent<CharacterController>().enabled);
 		Assert.Equal(1, Count("ad icon shown"));
-		Vector3 turning = Pivot;
-		Play.Run("wait 0.5");
-		Assert.NotEqual(turning, Pivot);
+		AssertThePivotTurns();
 
 		Play.Tap("Bt_retry");
 		Assert.Contains("Life:50 Enemy:22 ", Play.Run("wait 1"));
@@ -53,9 +59,7 @@ public class EndTests
 		string status = Play.Run("wait 2");
 		Assert.Contains("clip=pose buttons=Bt_next,Bt_select,Bt_other ", Regex.Replace(status, "enemies=0 ", ""));
 		Assert.Equal(1, PlayerPrefs.GetInt("clearStage"));
-		Vector3 turning = Pivot;
-		Play.Run("wait 0.5");
-		Assert.NotEqual(turning, Pivot);
+		AssertThePivotTurns();
 
 		Play.Run("touch 400 340 0.1", "wait 0.1", "touch 400 340 0.1");
 		Assert.Contains("Life:50 Enemy:4 ", Play.Run("wait 1"));
@@ -87,11 +91,11 @@ public class EndTests
 		Play.Run("wait 0.1");
 		Play.Tap("Bt_select");
 		Assert.Contains("level=select", Play.Run("wait 0.5"));
-		Assert.Contains("ad icon hidden\nlevel select", Play.Out.ToString().Replace("\r", ""));
+		Assert.Contains("ad icon hidden\nlevel select", Printed);
 
 		Play.Field();
 		Play.Tap("Bt_return");
-		Assert.Contains("ad dialog shown\nlevel select", Play.Out.ToString().Replace("\r", ""));
+		Assert.Contains("ad dialog shown\nlevel select", Printed);
 	}
 
 	[Fact]

@@ -4,12 +4,14 @@ using Xunit;
 
 public class FightTests
 {
-	static GameObject Enemy(string kind, float z)
+	static GameObject Spawn(string path, float y, float z)
 	{
-		GameObject enemy = (GameObject)Object.Instantiate(Resources.Load("Enemy/" + kind, typeof(GameObject)));
-		enemy.transform.position = new Vector3(0, 0, z);
-		return enemy;
+		GameObject made = (GameObject)Object.Instantiate(Resources.Load(path, typeof(GameObject)));
+		made.transform.position = new Vector3(0, y, z);
+		return made;
 	}
+
+	static GameObject Enemy(string kind, float z) { return Spawn("Enemy/" + kind, 0, z); }
 
 	[Fact]
 	public void CombosBeatEveryEnemyAndClearTheRound()
@@ -108,8 +110,7 @@ public class FightTests
 	{
 		Play.Field();
 		Play.Player.GetComponent<CharacterController>().enabled = false;
-		GameObject shot = (GameObject)Object.Instantiate(Resources.Load("Bullet", typeof(GameObject)));
-		shot.transform.position = new Vector3(0, 1, 10);
+		GameObject shot = Spawn("Bullet", 1, 10);
 		Vector3 last = shot.transform.position;
 		for (int i = 0; i < 300 && shot; i++, Play.Run("wait 0.02")) last = shot.transform.position;
 		Assert.InRange((last - new Vector3(0, 1, 10)).magnitude, 22.1f, 22.4f);
