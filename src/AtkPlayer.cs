@@ -68,7 +68,7 @@ public class AtkPlayer : MonoBehaviour
 			conEnemy.life = conEnemy.life - tmpCC2.atkDamage;
 
 			//ライフが0になったら
-			if( conEnemy.life < 0 )
+			if( conEnemy.life <= 0 )
 			{
 				GameObject tmpObj = (GameObject)Instantiate( (GameObject)Resources.Load( "man1_rag", typeof( GameObject ) ) );
 				tmpObj.transform.position = col.transform.position;

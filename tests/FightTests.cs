@@ -57,11 +57,13 @@ public class FightTests
 	{
 		Play.Start("selectStage=6");
 		Play.Run("wait 0.1");
-		Play.CC2.atkDamage = 50;
 		AtkPlayer hand = Play.Get<AtkPlayer>("atkAria_handR");
 		foreach (int left in new[] { 5, 4, 3 })
 		{
-			hand.OnTriggerEnter(GameObject.FindGameObjectWithTag("Enemy").collider);
+			// A hit that brings the enemy's life to exactly 0 beats it.
+			GameObject enemy = GameObject.FindGameObjectWithTag("Enemy");
+			Play.CC2.atkDamage = enemy.GetComponent<ConEnemy>().life;
+			hand.OnTriggerEnter(enemy.collider);
 			Assert.Contains("Enemy:" + left, Play.Run("wait 0.1"));
 			Assert.Equal(left, GameObject.FindGameObjectsWithTag("Enemy").Length);
 		}
