@@ -90,16 +90,16 @@ public class AtkEnemy : MonoBehaviour
 
     public virtual void addStageHosei()
     {
-        var num = PlayerPrefs.GetInt("selectStage", 1);
+        var stageNum = PlayerPrefs.GetInt("selectStage", 1);
         // Example: stage 25 turns a base of 9 into (int)(9*1.3) = 11; stages 1 to 10 keep the
         // base.
-        if (num > 35)
+        if (stageNum > 35)
             settingDP((int) (damagePower*1.5f));
-        else if (num > 30)
+        else if (stageNum > 30)
             settingDP((int) (damagePower*1.4f));
-        else if (num > 20)
+        else if (stageNum > 20)
             settingDP((int) (damagePower*1.3f));
-        else if (num > 10)
+        else if (stageNum > 10)
             settingDP((int) (damagePower*1.2f));
     }
 
