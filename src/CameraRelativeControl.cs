@@ -258,11 +258,9 @@ public class CameraRelativeControl : MonoBehaviour
 		yield return new WaitForSeconds(1.5f);
 		
 		GameObject[] ready = GameObject.FindGameObjectsWithTag("ready");
-		int i = 0;
 		// Every object tagged "ready" is hidden 1.5 s after the countdown starts.
 		foreach(GameObject g in ready){
 			g.SetActive(false);
-			i++;
 		}
 	}
 	
@@ -307,8 +305,7 @@ public class CameraRelativeControl : MonoBehaviour
 				
 				// The stage number is raised and saved before reloading "game", so stageBurn in
 				// the next Awake reads the new stage.
-				int tmpInt = PlayerPrefs.GetInt("selectStage", 1) + 1;
-				PlayerPrefs.SetInt("selectStage" , tmpInt );
+				PlayerPrefs.SetInt("selectStage" , PlayerPrefs.GetInt("selectStage", 1) + 1 );
 				PlayerPrefs.Save();
 				
 				audio.PlayOneShot(se_select);
@@ -573,9 +570,8 @@ public class CameraRelativeControl : MonoBehaviour
 	
 	
 	public void itemBurn(int m_stg){
-		int tmp = PlayerPrefs.GetInt("stageItem" + m_stg , 0 );
 		// The item is spawned only while its "stageItem" key is still 0.
-		if(tmp == 0)myInstantiate("Item/item" + m_stg);
+		if(PlayerPrefs.GetInt("stageItem" + m_stg , 0 ) == 0)myInstantiate("Item/item" + m_stg);
 	}
 	
 	

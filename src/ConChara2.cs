@@ -179,8 +179,7 @@ public class ConChara2 : MonoBehaviour
 			chageAtk();
 
 			//全てのタッチの情報を見る
-			int itr = Input.touchCount;
-			for( int i = 0 ; i < itr ; i ++ )
+			for( int i = 0 ; i < Input.touchCount ; i ++ )
 			{
 				Touch touch = Input.GetTouch( i );
 
